@@ -199,7 +199,7 @@ namespace FenroTec.Upgrade.Engine
 
                 foreach (string file in fileList)
                 {
-                    pathPos = file.LastIndexOf("\\");
+                    pathPos = file.LastIndexOf(Path.DirectorySeparatorChar);
                     fileName = file.Substring(pathPos + 1);
 
                     if (fileName.ToLower() == Path.GetFileName(Application.ExecutablePath).ToLower())
@@ -244,7 +244,7 @@ namespace FenroTec.Upgrade.Engine
                 while ((entry = inputStream.GetNextEntry()) != null)
                 {
                     string directoryName = DesDir;
-                    string fileName = directoryName + @"\" + entry.Name;
+                    string fileName = string.Format("{0}/{1}", directoryName, entry.Name);
                     if (!Path.GetFullPath(fileName).StartsWith(fullDesDir, StringComparison.OrdinalIgnoreCase))
                     {
                         Loger.WriteLogFile(LogLevel.LevelError, "解压路径无效" + entry.Name);
