@@ -7,7 +7,7 @@ from pyftpdlib.servers import FTPServer
 
 
 class Handler(FTPHandler):
-    auth_failed_timeout = 0
+    auth_failed_timeout = 0  # 登录失败立即回答，不等 3 秒
 
     # 常见 FTP 服务器在 ASCII 模式下也回答 SIZE，Mono 的 FtpWebRequest 在切到二进制前就发 SIZE
     def ftp_SIZE(self, path):
