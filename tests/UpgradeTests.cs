@@ -43,7 +43,7 @@ namespace FenroTec.Upgrade.Tests
             File.Copy("/bin/sleep", m_AppDir + "/sleep");
             Process old = Exec(m_AppDir + "/sleep", "60");
 
-            RunUpgrade("0", "none", m_AppDir + "/restart.sh", "测试程序");
+            RunUpgrade("0", "none");
 
             Assert.True(old.WaitForExit(5000));
             AssertRestarted();
@@ -53,7 +53,7 @@ namespace FenroTec.Upgrade.Tests
         public void HttpPackageIsExtractedAndInstalled()
         {
             string url = ServeHttp();
-            RunUpgrade("1", url + "pkg.zip", m_AppDir + "/restart.sh", "测试程序");
+            RunUpgrade("1", url + "pkg.zip");
 
             Assert.Equal("A", File.ReadAllText(m_AppDir + "/a.txt"));
             Assert.Equal("B", File.ReadAllText(m_AppDir + "/sub/b.txt"));
@@ -69,7 +69,7 @@ namespace FenroTec.Upgrade.Tests
         public void FailedHttpDownloadEndsWithNothingInstalled()
         {
             string url = ServeHttp();
-            RunUpgrade("1", url + "missing.zip", m_AppDir + "/restart.sh", "测试程序");
+            RunUpgrade("1", url + "missing.zip");
 
             Assert.False(File.Exists(m_AppDir + "/a.txt"));
             Assert.Contains("HttpDownloadFileSelf", LogerTests.ReadShared(ErrorLog()));
@@ -88,7 +88,7 @@ namespace FenroTec.Upgrade.Tests
                 string url = string.Format("ftp://127.0.0.1:{0}/pkg.zip", port);
                 Assert.False(DownDealer.FtpDownloadFile("user", "wrong", url, m_ServeDir + "/refused.zip", null));
 
-                RunUpgrade("2", url, m_AppDir + "/restart.sh", "测试程序", "user", "pass");
+                RunUpgrade("2", url, "user", "pass");
                 Assert.Equal("B", File.ReadAllText(m_AppDir + "/sub/b.txt"));
                 AssertRestarted();
             }
@@ -99,9 +99,11 @@ namespace FenroTec.Upgrade.Tests
         }
 
         #region 帮助
-        private void RunUpgrade(params string[] args)
+        //参数：下载方式 下载地址 restart.sh 测试程序 [FTP用户 FTP密码]
+        private void RunUpgrade(string DownType, string DownAddress, params string[] FtpArgs)
         {
-            Process upgrade = Exec("mono", m_AppDir + "/FenroTec.Upgrade.exe \"" + string.Join("\" \"", args) + "\"");
+            string args = string.Format("{0} {1} {2}/restart.sh 测试程序 {3}", DownType, DownAddress, m_AppDir, string.Join(" ", FtpArgs));
+            Process upgrade = Exec("mono", m_AppDir + "/FenroTec.Upgrade.exe " + args);
             Assert.True(upgrade.WaitForExit(60000), "升级程序没有自己结束");
         }
 
