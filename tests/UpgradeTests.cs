@@ -62,6 +62,7 @@ namespace FenroTec.Upgrade.Tests
             Assert.False(File.Exists(m_AppDir + "/outside.txt"));
             Assert.False(File.Exists(m_AppDir + "/LiveTemp/pkg.zip"));
             Assert.Contains("解压路径无效../outside.txt", LogerTests.ReadShared(ErrorLog()));
+            Assert.DoesNotContain("升级失败", LogerTests.ReadShared(ErrorLog()));
             AssertRestarted();
         }
 
@@ -73,7 +74,24 @@ namespace FenroTec.Upgrade.Tests
 
             Assert.False(File.Exists(m_AppDir + "/a.txt"));
             Assert.Contains("HttpDownloadFileSelf", LogerTests.ReadShared(ErrorLog()));
+            Assert.Contains("升级失败", LogerTests.ReadShared(ErrorLog()));
             AssertRestarted();
+        }
+
+        [Fact]
+        public void BrokenPackageOrFileThatCannotBeCopiedEndsInFailure()
+        {
+            string url = ServeHttp();
+            File.WriteAllText(m_ServeDir + "/broken.zip", "不是压缩包");
+            RunUpgrade("1", url + "broken.zip");
+            Assert.Contains("升级失败", LogerTests.ReadShared(ErrorLog()));
+
+            //程序目录里 sub 是个文件，sub/b.txt 更新不了；其余文件照样更新
+            File.Delete(ErrorLog());
+            File.WriteAllText(m_AppDir + "/sub", "");
+            RunUpgrade("1", url + "pkg.zip");
+            Assert.Equal("A", File.ReadAllText(m_AppDir + "/a.txt"));
+            Assert.Contains("升级失败", LogerTests.ReadShared(ErrorLog()));
         }
 
         [Fact]

@@ -97,6 +97,10 @@ namespace FenroTec.Upgrade.Engine
                     readCount = ftpStream.Read(bufferByte, 0, bufferSize);
                     totalcount += readCount;
                 }
+                if (FileSize > 0 && totalcount < FileSize)
+                {
+                    throw new IOException("下载不完整");
+                }
                 response.Close();
                 fs.Close();
 
@@ -200,6 +204,10 @@ namespace FenroTec.Upgrade.Engine
 
                     readCount = httpStream.Read(bufferByte, 0, bufferSize);
                     totalcount += readCount;
+                }
+                if (FileSize > 0 && totalcount < FileSize)
+                {
+                    throw new IOException("下载不完整");
                 }
                 response.Close();
                 fs.Close();

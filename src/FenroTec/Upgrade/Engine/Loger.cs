@@ -140,7 +140,7 @@ namespace FenroTec.Upgrade.Engine {
             }
             if(m_WarSW != null) {
                 m_WarSW.Close();
-                m_ErrSW = null;
+                m_WarSW = null;
             }
             if(m_DebugSW != null) {
                 m_DebugSW.Close();

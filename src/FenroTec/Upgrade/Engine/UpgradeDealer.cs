@@ -105,8 +105,12 @@ namespace FenroTec.Upgrade.Engine
 
                     NotifyMessage(item, MESSAGE_PROGRESS);
 
-                    CopyUpdateFile(strZipDir, Application.StartupPath);
+                    isSuccess = CopyUpdateFile(strZipDir, Application.StartupPath);
 
+                }
+                if (!isSuccess)
+                {
+                    throw new Exception("下载或更新文件失败");
                 }
                 item = new MessageItem();
                 item.Msg = "升级完成";
@@ -185,8 +189,9 @@ namespace FenroTec.Upgrade.Engine
                 NotifyMessage(item, MESSAGE_PROGRESS);
             }
         }
-        private void CopyUpdateFile(string srcPath, string aimPath)
+        private bool CopyUpdateFile(string srcPath, string aimPath)
         {
+            bool bRet = true;
             try
             {
                 if (aimPath[aimPath.Length - 1] != Path.DirectorySeparatorChar)
@@ -209,7 +214,7 @@ namespace FenroTec.Upgrade.Engine
 
                     if (Directory.Exists(file))
                     {
-                        CopyUpdateFile(file, aimPath + Path.GetFileName(file));
+                        bRet = CopyUpdateFile(file, aimPath + Path.GetFileName(file)) && bRet;
                     }
                     else
                     {
@@ -222,6 +227,7 @@ namespace FenroTec.Upgrade.Engine
                         catch (Exception ex)
                         {
                             Loger.WriteLogFile(LogLevel.LevelError, "拷贝文件出错" + file + ex.Message);
+                            bRet = false;
                         }
                     }
                 }
@@ -229,8 +235,10 @@ namespace FenroTec.Upgrade.Engine
             catch (Exception ex)
             {
                 Loger.WriteLogFile(LogLevel.LevelError, ex.Message.ToString());
+                bRet = false;
 
             }
+            return bRet;
         }
         private void UnZipFile(string SourceFile, string DesDir)
         {
@@ -272,6 +280,7 @@ namespace FenroTec.Upgrade.Engine
                         catch (IOException ex)
                         {
                             Loger.WriteLogFile(LogLevel.LevelError, ex.Message + ex.StackTrace);
+                            throw;
                         }
                         int size = 2048;
                         while (true)
@@ -297,6 +306,7 @@ namespace FenroTec.Upgrade.Engine
             catch (Exception ex)
             {
                 Loger.WriteLogFile(LogLevel.LevelError, "解压出错" + ex.Message + ex.StackTrace);
+                throw;
             }
 
         }
