@@ -95,7 +95,7 @@ namespace FenroTec.Upgrade {
             this.Tag = "";
             this.Text = "升级程序";
             this.TopMost = true;
-            this.Load += new global::System.EventHandler(this.AutoForm_Load);
+            this.Load += new global::System.EventHandler(this.MainForm_Load);
             this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.MainForm_MouseDown);
             this.panel1.ResumeLayout(false);
             this.panel1.PerformLayout();

@@ -7,7 +7,7 @@ namespace FenroTec.Upgrade {
     public partial class MainForm : Form {
         const int WM_NCLBUTTONDOWN = 0XA1;
         const int HT_CAPTION = 0X2;
-        const int WM_DISPLAYMESSAGE = 2305;
+        const int WM_DISPLAYMESSAGE = UpgradeDealer.MESSAGE_PROGRESS;
 
         public MainForm() {
             InitializeComponent();
@@ -39,7 +39,7 @@ namespace FenroTec.Upgrade {
             Step.Value = Info.step;
         }
 
-        private void AutoForm_Load(object sender, EventArgs e) {
+        private void MainForm_Load(object sender, EventArgs e) {
             UpgradeDealer.Instance().MainHandle = this.Handle;
             UpgradeDealer.Instance().StartUpdate();
             label1.Text = UpgradeDealer.Instance().CmdInfo.ProgramTitle;
