@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Net;
-using ICSharpCode.SharpZipLib.Zip;
 using System.Threading;
 
 namespace FenroTec.Upgrade.Engine
@@ -62,15 +61,12 @@ namespace FenroTec.Upgrade.Engine
                 byte[] bufferByte = new byte[bufferSize];
                 
                 int readCount = 0;
-                int recvCount = 0;
                 int totalcount = 0;
 
                 DateTime dateTimeSpeed = DateTime.Now;
                 Int64 oldTotalcount = 0;
                 if (DealFun != null)
                 {
-                    dateTimeSpeed = DateTime.Now;
-                    oldTotalcount = 0;
                     DealFun((int)CallBackStatus.CALLBACK_STATUS_BEGIN, FileSize, string.Empty, totalcount);
                 }
 
@@ -78,20 +74,19 @@ namespace FenroTec.Upgrade.Engine
                 totalcount = readCount;
                 while (readCount > 0)
                 {
-                    recvCount++;
                     fs.Write(bufferByte, 0, readCount);
 
                     if (DealFun != null && FileSize > 0 && dateTimeSpeed.AddSeconds(2) < DateTime.Now)
                     {
                         Int64 bytecount = totalcount - oldTotalcount;
                         double sec = new TimeSpan(DateTime.Now.Ticks - dateTimeSpeed.Ticks).TotalSeconds;
-                        double steamSpeed = Math.Round(bytecount / 1024.0 / sec, 2);
-                        string steamString = string.Format("{0}KB/S", steamSpeed);
+                        double speed = Math.Round(bytecount / 1024.0 / sec, 2);
+                        string speedString = string.Format("{0}KB/S", speed);
 
                         dateTimeSpeed = DateTime.Now;
                         oldTotalcount = totalcount;
 
-                        DealFun((int)CallBackStatus.CALLBACK_STATUS_PROGRESS, FileSize, steamString, totalcount);
+                        DealFun((int)CallBackStatus.CALLBACK_STATUS_PROGRESS, FileSize, speedString, totalcount);
                     }
 
                     readCount = ftpStream.Read(bufferByte, 0, bufferSize);
@@ -106,9 +101,6 @@ namespace FenroTec.Upgrade.Engine
 
                 if (DealFun != null)
                 {
-                    dateTimeSpeed = DateTime.Now;
-                    oldTotalcount = FileSize;
-
                     DealFun((int)CallBackStatus.CALLBACK_STATUS_END, FileSize, string.Empty, FileSize);
                 }
             }
@@ -131,13 +123,13 @@ namespace FenroTec.Upgrade.Engine
             return true;
         }
 
-        public static bool HttpDownloadFile(string DownFtpAddr, string LocalFileAddr, CallBackDownEx DealFun)
+        public static bool HttpDownloadFile(string DownHttpAddr, string LocalFileAddr, CallBackDownEx DealFun)
         {
             int nTryTimes = 5;
             bool bRet = false;
             while (!bRet && nTryTimes > 0)
             {
-                bRet = HttpDownloadFileSelf(DownFtpAddr, LocalFileAddr, DealFun);
+                bRet = HttpDownloadFileSelf(DownHttpAddr, LocalFileAddr, DealFun);
                 if (!bRet)
                 {
                     Thread.Sleep(1000);
@@ -170,15 +162,12 @@ namespace FenroTec.Upgrade.Engine
                 byte[] bufferByte = new byte[bufferSize];
 
                 int readCount = 0;
-                int recvCount = 0;
                 int totalcount = 0;
 
                 DateTime dateTimeSpeed = DateTime.Now;
                 Int64 oldTotalcount = 0;
                 if (DealFun != null)
                 {
-                    dateTimeSpeed = DateTime.Now;
-                    oldTotalcount = 0;
                     DealFun((int)CallBackStatus.CALLBACK_STATUS_BEGIN, FileSize, string.Empty, totalcount);
                 }
 
@@ -186,20 +175,19 @@ namespace FenroTec.Upgrade.Engine
                 totalcount = readCount;
                 while (readCount > 0)
                 {
-                    recvCount++;
                     fs.Write(bufferByte, 0, readCount);
 
                     if (DealFun != null && FileSize > 0 && dateTimeSpeed.AddSeconds(2) < DateTime.Now)
                     {
                         Int64 bytecount = totalcount - oldTotalcount;
                         double sec = new TimeSpan(DateTime.Now.Ticks - dateTimeSpeed.Ticks).TotalSeconds;
-                        double steamSpeed = Math.Round(bytecount / 1024.0 / sec, 2);
-                        string steamString = string.Format("{0}KB/S", steamSpeed);
+                        double speed = Math.Round(bytecount / 1024.0 / sec, 2);
+                        string speedString = string.Format("{0}KB/S", speed);
 
                         dateTimeSpeed = DateTime.Now;
                         oldTotalcount = totalcount;
 
-                        DealFun((int)CallBackStatus.CALLBACK_STATUS_PROGRESS, FileSize, steamString, totalcount);
+                        DealFun((int)CallBackStatus.CALLBACK_STATUS_PROGRESS, FileSize, speedString, totalcount);
                     }
 
                     readCount = httpStream.Read(bufferByte, 0, bufferSize);
@@ -214,9 +202,6 @@ namespace FenroTec.Upgrade.Engine
 
                 if (DealFun != null)
                 {
-                    dateTimeSpeed = DateTime.Now;
-                    oldTotalcount = FileSize;
-
                     DealFun((int)CallBackStatus.CALLBACK_STATUS_END, FileSize, string.Empty, FileSize);
                 }
             }
