@@ -63,7 +63,6 @@ namespace FenroTec.Upgrade.Engine
                 item.step = 5;
 
                 NotifyMessage(item, MESSAGE_PROGRESS);
-                string strDir = CmdInfo.DownAddress;
                 //存放下载文件临时目录
                 string strTempDir = string.Format("{0}/{1}", Application.StartupPath, UP_TEMPDIR);
                 if (Directory.Exists(strTempDir))
@@ -177,14 +176,14 @@ namespace FenroTec.Upgrade.Engine
         }
         private void DealFunUp(int infoType, long TotalSizeInfo, string SpeedInfo, long DownSize)
         {
-            if (infoType == 2)
+            if (infoType == (int)CallBackStatus.CALLBACK_STATUS_PROGRESS)
             {
                 MessageItem item;
                 item = new MessageItem();
                 int downSizePos = (int)(DownSize / 1024);
                 int totalsizePos = (int)(TotalSizeInfo / 1024);
                 item.Msg = string.Format("下载升级包:{0},  {1}KB/{2}KB", SpeedInfo, downSizePos, totalsizePos);
-                item.step = 5 + (int)((double)DownSize / (double)TotalSizeInfo * 85);
+                item.step = 5 + (int)((double)DownSize / TotalSizeInfo * 85);
 
                 NotifyMessage(item, MESSAGE_PROGRESS);
             }
@@ -234,7 +233,7 @@ namespace FenroTec.Upgrade.Engine
             }
             catch (Exception ex)
             {
-                Loger.WriteLogFile(LogLevel.LevelError, ex.Message.ToString());
+                Loger.WriteLogFile(LogLevel.LevelError, ex.Message);
                 bRet = false;
 
             }
@@ -251,8 +250,7 @@ namespace FenroTec.Upgrade.Engine
                 ZipEntry entry;
                 while ((entry = inputStream.GetNextEntry()) != null)
                 {
-                    string directoryName = DesDir;
-                    string fileName = string.Format("{0}/{1}", directoryName, entry.Name);
+                    string fileName = string.Format("{0}/{1}", DesDir, entry.Name);
                     if (!Path.GetFullPath(fileName).StartsWith(fullDesDir, StringComparison.OrdinalIgnoreCase))
                     {
                         Loger.WriteLogFile(LogLevel.LevelError, "解压路径无效" + entry.Name);
