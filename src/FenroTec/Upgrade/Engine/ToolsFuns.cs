@@ -8,7 +8,7 @@ namespace FenroTec.Upgrade.Engine
         public static string MdDecode(string StrCode)
         {
             MD5 Md5 = MD5.Create();
-            byte[] tmpByte = Md5.ComputeHash(System.Text.Encoding.Default.GetBytes(StrCode));
+            byte[] tmpByte = Md5.ComputeHash(Encoding.Default.GetBytes(StrCode));
             StringBuilder mkey = new StringBuilder();
             for (int i = 0; i < tmpByte.Length; i++)
             {
